@@ -1,0 +1,133 @@
+/*
+ * Stand-in for the CMS core types that src/ calls: content links, content items, the provider base
+ * class and map, an in-memory content repository and identity mappings. Not the CMS itself.
+ */
+using System.Collections.Concurrent;
+using System.Collections.Specialized;
+using EPiServer.Framework.Blobs;
+
+namespace EPiServer.Core
+{
+    public record ContentReference(int ID, string ProviderName = null)
+    {
+        public static ContentReference RootPage { get; } = new(1);
+        public override string ToString() => ProviderName == null ? $"{ID}" : $"{ID}__{ProviderName}";
+        public static ContentReference Parse(string value)
+        {
+            var parts = value.Split("__");
+            return new(int.Parse(parts[0]), parts.Length > 1 ? parts[1] : null);
+        }
+    }
+
+    public interface IContent
+    {
+        string Name { get; set; }
+        ContentReference ContentLink { get; set; }
+        ContentReference ParentLink { get; set; }
+        int ContentTypeID { get; set; }
+    }
+
+    public abstract class ContentData : IContent
+    {
+        public string Name { get; set; }
+        public ContentReference ContentLink { get; set; }
+        public ContentReference ParentLink { get; set; }
+        public int ContentTypeID { get; set; }
+    }
+
+    public class ContentFolder : ContentData { }
+
+    public class ImageData : ContentData
+    {
+        public Blob BinaryData { get; set; }
+        public Blob Thumbnail { get; set; }
+    }
+
+    [Flags]
+    public enum ContentProviderCapabilities { None = 0, Create = 1, Edit = 2, Search = 4 }
+
+    public abstract class ContentProvider
+    {
+        public string Name { get; private set; }
+        public ContentReference EntryPoint { get; private set; }
+        public ContentProviderCapabilities Capabilities { get; private set; }
+
+        public virtual void Initialize(string name, NameValueCollection config)
+        {
+            Name = name;
+            EntryPoint = ContentReference.Parse(config["entryPoint"]);
+            Capabilities = Enum.Parse<ContentProviderCapabilities>(config["capabilities"]);
+        }
+
+        public abstract IContent LoadContent(ContentReference contentLink);
+        public abstract IList<ContentReference> LoadChildrenReferences(ContentReference contentLink);
+    }
+
+    public class ProviderMap
+    {
+        private readonly ConcurrentDictionary<string, ContentProvider> _providers = new();
+        public void AddProvider(ContentProvider provider) => _providers[provider.Name] = provider;
+        public ContentProvider GetProvider(string name) => _providers.GetValueOrDefault(name);
+        public void RemoveProvider(string name) => _providers.TryRemove(name, out _);
+    }
+
+    public interface IContentProviderManager
+    {
+        ProviderMap ProviderMap { get; }
+    }
+
+    public class ContentProviderManager : IContentProviderManager
+    {
+        public ProviderMap ProviderMap { get; } = new();
+    }
+
+    public interface IContentRepository
+    {
+        IEnumerable<T> GetChildren<T>(ContentReference contentLink) where T : IContent;
+        T GetDefault<T>(ContentReference parentLink) where T : IContent, new();
+        ContentReference Save(IContent content);
+    }
+
+    public class ContentRepository : IContentRepository
+    {
+        private readonly ConcurrentDictionary<ContentReference, IContent> _items = new();
+        private int _lastId = ContentReference.RootPage.ID;
+
+        public IEnumerable<T> GetChildren<T>(ContentReference contentLink) where T : IContent =>
+            _items.Values.OfType<T>().Where(c => c.ParentLink == contentLink);
+
+        public T GetDefault<T>(ContentReference parentLink) where T : IContent, new() => new() { ParentLink = parentLink };
+
+        public ContentReference Save(IContent content)
+        {
+            content.ContentLink ??= new(Interlocked.Increment(ref _lastId));
+            _items[content.ContentLink] = content;
+            return content.ContentLink;
+        }
+    }
+
+    public class MappedIdentity
+    {
+        public Uri ExternalIdentifier { get; init; }
+        public ContentReference ContentLink { get; init; }
+        public static Uri ConstructExternalIdentifier(string providerName, string path) => new($"epi.cms.identity://{providerName}/{path}");
+    }
+
+    public class IdentityMappingService
+    {
+        private readonly ConcurrentDictionary<Uri, MappedIdentity> _mappings = new();
+        private int _lastId;
+
+        public MappedIdentity Get(Uri externalIdentifier, bool createMissingMapping = false) =>
+            createMissingMapping
+                ? _mappings.GetOrAdd(externalIdentifier, uri => new() { ExternalIdentifier = uri, ContentLink = new(Interlocked.Increment(ref _lastId), uri.Host) })
+                : _mappings.GetValueOrDefault(externalIdentifier);
+
+        public MappedIdentity Get(ContentReference contentLink) => _mappings.Values.FirstOrDefault(m => m.ContentLink == contentLink);
+
+        public IEnumerable<MappedIdentity> List(string providerName) =>
+            _mappings.Values.Where(m => m.ContentLink.ProviderName == providerName).OrderBy(m => m.ContentLink.ID);
+    }
+
+    public interface IContentLanguageAccessor { }
+}
