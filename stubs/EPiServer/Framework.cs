@@ -1,0 +1,61 @@
+/*
+ * Stand-in for the CMS framework types that src/ calls: module attributes and interfaces, the
+ * initialization engine, localization and an in-memory blob store. Not the CMS itself.
+ */
+using System.Collections.Concurrent;
+using EPiServer.ServiceLocation;
+
+namespace EPiServer.Framework
+{
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class ModuleDependencyAttribute(params Type[] dependencies) : Attribute
+    {
+        public Type[] Dependencies => dependencies;
+    }
+}
+
+namespace EPiServer.Framework.Initialization
+{
+    public interface IInitializableModule
+    {
+        void Initialize(InitializationEngine context);
+        void Uninitialize(InitializationEngine context);
+    }
+
+    public interface IConfigurableModule
+    {
+        void ConfigureContainer(ServiceConfigurationContext context);
+    }
+
+    public class InitializationEngine(IServiceProvider services)
+    {
+        public ServiceLocationHelper Locate { get; } = new(services);
+    }
+}
+
+namespace EPiServer.Framework.Localization
+{
+    public class LocalizationService { }
+}
+
+namespace EPiServer.Framework.Blobs
+{
+    public class Blob(Uri id, byte[] bytes)
+    {
+        public Uri ID => id;
+        public byte[] ReadAllBytes() => bytes;
+    }
+
+    public interface IBlobFactory
+    {
+        Blob GetBlob(Uri id);
+        void Save(Blob blob);
+    }
+
+    public class MemoryBlobFactory : IBlobFactory
+    {
+        private readonly ConcurrentDictionary<Uri, Blob> _blobs = new();
+        public Blob GetBlob(Uri id) => _blobs.GetValueOrDefault(id);
+        public void Save(Blob blob) => _blobs[blob.ID] = blob;
+    }
+}

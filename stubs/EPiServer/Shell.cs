@@ -1,0 +1,62 @@
+/*
+ * Stand-in for the CMS shell types that src/ calls: protected modules and the search provider base
+ * class, which turns content into search results. Not the CMS itself.
+ */
+using EPiServer.Core;
+using EPiServer.DataAbstraction;
+using EPiServer.Framework.Localization;
+using EPiServer.ServiceLocation;
+using EPiServer.Shell.Search;
+using EPiServer.Web;
+using EPiServer.Web.Routing;
+
+namespace EPiServer.Shell
+{
+    public class UIDescriptorRegistry { }
+}
+
+namespace EPiServer.Shell.Modules
+{
+    public class ModuleDetails
+    {
+        public string Name { get; set; }
+        public List<string> Assemblies { get; } = [];
+    }
+
+    public class ProtectedModuleOptions
+    {
+        public List<ModuleDetails> Items { get; } = [];
+    }
+}
+
+namespace EPiServer.Shell.Search
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class SearchProviderAttribute : Attribute { }
+
+    public record Query(string SearchQuery);
+
+    public record SearchResult(string Url, string Title, string IconCssClass);
+}
+
+namespace EPiServer.Cms.Shell.Search
+{
+    public abstract class ContentSearchProviderBase<TContent, TContentType>(
+        LocalizationService localizationService,
+        ISiteDefinitionResolver siteDefinitionResolver,
+        IContentTypeRepository contentTypeRepository,
+        EditUrlResolver editUrlResolver,
+        ServiceAccessor<SiteDefinition> currentSiteDefinition,
+        IContentLanguageAccessor languageResolver,
+        UrlResolver urlResolver,
+        TemplateResolver templateResolver,
+        UIDescriptorRegistry uiDescriptorRegistry)
+        where TContent : IContent where TContentType : ContentType
+    {
+        public abstract IEnumerable<SearchResult> Search(Query query);
+        public abstract string Area { get; }
+        public abstract string Category { get; }
+        protected abstract string IconCssClass { get; }
+        protected SearchResult CreateSearchResult(TContent content) => new(content.ContentLink.ToString(), content.Name, IconCssClass);
+    }
+}
