@@ -1,0 +1,106 @@
+/*
+ * Stand-in for the CMS web, content type and service location types that src/ calls, with
+ * AddCmsStandIn registering the stand-in services a host would have. Not the CMS itself.
+ */
+using System.Collections.Concurrent;
+using System.Reflection;
+using EPiServer.Core;
+using EPiServer.DataAbstraction;
+using EPiServer.Framework.Blobs;
+using EPiServer.Framework.Localization;
+using EPiServer.Shell;
+using EPiServer.Web;
+using EPiServer.Web.Routing;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace EPiServer.Web
+{
+    public class InitializationModule { }
+    public interface ISiteDefinitionResolver { }
+    public class SiteDefinition { }
+    public class TemplateResolver { }
+}
+
+namespace EPiServer.Web.Routing
+{
+    public class EditUrlResolver { }
+    public class UrlResolver { }
+}
+
+namespace EPiServer.DataAnnotations
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class ContentTypeAttribute : Attribute
+    {
+        public string DisplayName { get; set; }
+        public string GUID { get; set; }
+        public string Description { get; set; }
+        public bool AvailableInEditMode { get; set; } = true;
+        public string GroupName { get; set; }
+    }
+}
+
+namespace EPiServer.DataAbstraction
+{
+    public class ContentType
+    {
+        public int ID { get; init; }
+        public string Name { get; init; }
+        public Type ModelType { get; init; }
+    }
+
+    public interface IContentTypeRepository
+    {
+        ContentType Load(Type modelType);
+    }
+
+    public class ContentTypeRepository : IContentTypeRepository
+    {
+        private readonly ConcurrentDictionary<Type, ContentType> _types = new();
+
+        public ContentType Load(Type modelType) => _types.GetOrAdd(modelType, type => new()
+        {
+            ID = _types.Count + 1,
+            Name = type.GetCustomAttribute<DataAnnotations.ContentTypeAttribute>()?.DisplayName ?? type.Name,
+            ModelType = type,
+        });
+    }
+}
+
+namespace EPiServer.ServiceLocation
+{
+    public delegate T ServiceAccessor<out T>();
+
+    public class ServiceConfigurationContext(IServiceCollection services)
+    {
+        public IServiceCollection Services => services;
+    }
+
+    public class ServiceLocationHelper(IServiceProvider advanced)
+    {
+        public IServiceProvider Advanced => advanced;
+    }
+
+    public static class CmsStandInServiceCollectionExtensions
+    {
+        private class Resolvers : ISiteDefinitionResolver, IContentLanguageAccessor { }
+
+        public static IServiceCollection AddCmsStandIn(this IServiceCollection services)
+        {
+            services.AddSingleton<IContentRepository, ContentRepository>();
+            services.AddSingleton<IContentTypeRepository, ContentTypeRepository>();
+            services.AddSingleton<IContentProviderManager, ContentProviderManager>();
+            services.AddSingleton<IdentityMappingService>();
+            services.AddSingleton<IBlobFactory, MemoryBlobFactory>();
+            services.AddSingleton<ISiteDefinitionResolver, Resolvers>();
+            services.AddSingleton<IContentLanguageAccessor, Resolvers>();
+            services.AddSingleton<ServiceAccessor<SiteDefinition>>(() => new SiteDefinition());
+            services.AddSingleton<LocalizationService>();
+            services.AddSingleton<EditUrlResolver>();
+            services.AddSingleton<UrlResolver>();
+            services.AddSingleton<TemplateResolver>();
+            services.AddSingleton<UIDescriptorRegistry>();
+            return services;
+        }
+    }
+}
