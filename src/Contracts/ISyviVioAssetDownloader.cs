@@ -1,0 +1,12 @@
+/*
+ * Downloads the configured rendition of one queued image and stores it.
+ */
+using SyviVio.Optimizely.Models;
+
+namespace SyviVio.Optimizely.Contracts
+{
+    public interface ISyviVioAssetDownloader
+    {
+        Task DownloadAsync(SyviVioAssetQueueItem item, CancellationToken cancellationToken);
+    }
+}
