@@ -1,0 +1,29 @@
+/*
+ * Builds and reads the paths of the "syvivio" identity mappings: "folder/{albumId}" for an album
+ * and "image/{folderId}/{albumId}/{assetId}" for an image in the album folder with that id.
+ */
+using EPiServer.Core;
+using SyviVio.Optimizely.Models;
+using SyviVio.Optimizely.ServiceModels;
+namespace SyviVio.Optimizely.Helpers
+{
+    public static class SyviVioUriHelper
+    {
+        public static string GetFolderUri(string albumId) => $"folder/{Uri.EscapeDataString(albumId)}";
+
+        public static string GetImageUri(ContentReference folderLink, string albumId, SyviVioAsset asset) =>
+            $"image/{folderLink.ID}/{Uri.EscapeDataString(albumId)}/{Uri.EscapeDataString(asset.Id)}";
+
+        public static string[] GetSegments(MappedIdentity mappedIdentity) =>
+            mappedIdentity.ExternalIdentifier.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
+
+        public static SyviVioResourceType GetResourceType(MappedIdentity mappedIdentity) =>
+            Enum.TryParse<SyviVioResourceType>(GetSegments(mappedIdentity)[0], true, out var type) ? type : SyviVioResourceType.Unknown;
+
+        /// <summary>
+        /// Only folder mappings give an album id, so a lookup by album id finds the folder.
+        /// </summary>
+        public static string GetAlbumId(MappedIdentity mappedIdentity) =>
+            GetResourceType(mappedIdentity) == SyviVioResourceType.Folder ? GetSegments(mappedIdentity)[1] : null;
+    }
+}

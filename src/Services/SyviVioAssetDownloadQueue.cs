@@ -1,0 +1,20 @@
+/*
+ * A channel bounded by DownloadQueueSize; an item offered while it is full is dropped, and the
+ * image is offered again the next time it is loaded without its rendition.
+ */
+using System.Threading.Channels;
+using Microsoft.Extensions.Options;
+using SyviVio.Optimizely.Contracts;
+using SyviVio.Optimizely.Models;
+using SyviVio.Optimizely.Options;
+namespace SyviVio.Optimizely.Services
+{
+    public class SyviVioAssetDownloadQueue(IOptions<SyviVioOptions> options) : ISyviVioAssetDownloadQueue
+    {
+        private readonly Channel<SyviVioAssetQueueItem> _channel = Channel.CreateBounded<SyviVioAssetQueueItem>(options.Value.DownloadQueueSize);
+
+        public bool TryEnqueue(SyviVioAssetQueueItem item) => _channel.Writer.TryWrite(item);
+
+        public ValueTask<SyviVioAssetQueueItem> DequeueAsync(CancellationToken cancellationToken) => _channel.Reader.ReadAsync(cancellationToken);
+    }
+}
