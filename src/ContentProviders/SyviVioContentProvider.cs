@@ -1,0 +1,105 @@
+/*
+ * Shows the image bank as CMS content under its entry-point folder: the bank's albums as folders
+ * and each album's assets as images, each with a content link from a "syvivio" identity mapping.
+ * The album list and album contents are cached for CacheDuration.
+ */
+using EPiServer.Core;
+using EPiServer.DataAbstraction;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Options;
+using SyviVio.Optimizely.Contracts;
+using SyviVio.Optimizely.Helpers;
+using SyviVio.Optimizely.Models;
+using SyviVio.Optimizely.Options;
+using SyviVio.Optimizely.ServiceModels;
+namespace SyviVio.Optimizely.ContentProviders
+{
+    public class SyviVioContentProvider(
+        IContentRepository contentRepository,
+        IContentTypeRepository contentTypeRepository,
+        IdentityMappingService identityMappingService,
+        ISyviVioHttpClient syviVioHttpClient,
+        ISyviVioFactory syviVioFactory,
+        IMemoryCache memoryCache,
+        IOptions<SyviVioOptions> options
+    ) : ContentProvider, ISyviVioContentProvider
+    {
+        public ContentFolder GetEntryPoint(string name)
+        {
+            var folder = contentRepository.GetChildren<ContentFolder>(ContentReference.RootPage).FirstOrDefault(f => f.Name == name);
+            if (folder == null)
+            {
+                folder = contentRepository.GetDefault<ContentFolder>(ContentReference.RootPage);
+                folder.Name = name;
+                contentRepository.Save(folder);
+            }
+            return folder;
+        }
+
+        public override IContent LoadContent(ContentReference contentLink)
+        {
+            var mappedIdentity = identityMappingService.Get(contentLink);
+            if (mappedIdentity == null)
+            {
+                return null;
+            }
+            var segments = SyviVioUriHelper.GetSegments(mappedIdentity);
+            switch (SyviVioUriHelper.GetResourceType(mappedIdentity))
+            {
+                case SyviVioResourceType.Folder:
+                    var album = GetAlbums()?.FirstOrDefault(a => a.Id == segments[1]);
+                    return album == null ? null : new SyviVioFolder
+                    {
+                        Name = album.Name,
+                        ContentLink = contentLink,
+                        ParentLink = EntryPoint,
+                        ContentTypeID = contentTypeRepository.Load(typeof(SyviVioFolder)).ID,
+                    };
+                case SyviVioResourceType.Image:
+                    var asset = GetAlbumContent(segments[2])?.Assets.FirstOrDefault(a => a.Id == segments[3]);
+                    return asset == null ? null : syviVioFactory.CreateSyviVioImageAsync(EntryPoint, Name, mappedIdentity, asset, CancellationToken.None).GetAwaiter().GetResult();
+                default:
+                    return null;
+            }
+        }
+
+        public override IList<ContentReference> LoadChildrenReferences(ContentReference contentLink)
+        {
+            if (contentLink == EntryPoint)
+            {
+                return (GetAlbums() ?? []).Select(a => GetMappedLink(SyviVioUriHelper.GetFolderUri(a.Id))).ToList();
+            }
+            var mappedIdentity = identityMappingService.Get(contentLink);
+            var albumId = mappedIdentity == null ? null : SyviVioUriHelper.GetAlbumId(mappedIdentity);
+            var content = albumId == null ? null : GetAlbumContent(albumId);
+            if (content?.Status != SyviVioResponseStatus.Success)
+            {
+                return [];
+            }
+            return content.Assets.Select(a => GetMappedLink(SyviVioUriHelper.GetImageUri(contentLink, albumId, a))).ToList();
+        }
+
+        private ContentReference GetMappedLink(string uri) =>
+            identityMappingService.Get(MappedIdentity.ConstructExternalIdentifier(Name, uri), true).ContentLink;
+
+        private ICollection<SyviVioAlbum> GetAlbums() => GetCached("syvivio:albums", ct => syviVioHttpClient.GetAlbumListAsync(ct));
+
+        private SyviVioAlbumContent GetAlbumContent(string albumId) => GetCached("syvivio:album:" + albumId, ct => syviVioHttpClient.GetAlbumContentAsync(albumId, ct));
+
+        /// <summary>
+        /// A null answer from the bank is not cached, so the next call asks again.
+        /// </summary>
+        private T GetCached<T>(string key, Func<CancellationToken, Task<T>> load) where T : class
+        {
+            if (!memoryCache.TryGetValue(key, out T value))
+            {
+                value = load(CancellationToken.None).GetAwaiter().GetResult();
+                if (value != null)
+                {
+                    memoryCache.Set(key, value, options.Value.CacheDuration);
+                }
+            }
+            return value;
+        }
+    }
+}
