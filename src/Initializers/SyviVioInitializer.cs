@@ -84,7 +84,7 @@ namespace SyviVio.Optimizely.Initializers
                 httpClient.BaseAddress = new Uri(options.Value.Endpoint);
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 // If the assembly has no version, the header carries the product name alone.
-                httpClient.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("LorreNo.Optimizely", version?.ToString()));
+                httpClient.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("SyviVio.Optimizely", version?.ToString()));
                 var logger = provider.GetRequiredService<ILogger<SyviVioHttpClient>>();
                 return new SyviVioHttpClient(httpClient, timeProvider, options, logger);
             });
