@@ -4,7 +4,6 @@
  * The album list and album contents are cached for CacheDuration.
  */
 using EPiServer.Core;
-using EPiServer.DataAbstraction;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Options;
 using SyviVio.Optimizely.Contracts;
@@ -16,7 +15,6 @@ namespace SyviVio.Optimizely.ContentProviders
 {
     public class SyviVioContentProvider(
         IContentRepository contentRepository,
-        IContentTypeRepository contentTypeRepository,
         IdentityMappingService identityMappingService,
         ISyviVioHttpClient syviVioHttpClient,
         ISyviVioFactory syviVioFactory,
@@ -29,8 +27,7 @@ namespace SyviVio.Optimizely.ContentProviders
             var folder = contentRepository.GetChildren<ContentFolder>(ContentReference.RootPage).FirstOrDefault(f => f.Name == name);
             if (folder == null)
             {
-                folder = contentRepository.GetDefault<ContentFolder>(ContentReference.RootPage);
-                folder.Name = name;
+                folder = new ContentFolder { Name = name, ParentLink = ContentReference.RootPage };
                 contentRepository.Save(folder);
             }
             return folder;
@@ -53,7 +50,6 @@ namespace SyviVio.Optimizely.ContentProviders
                         Name = album.Name,
                         ContentLink = contentLink,
                         ParentLink = EntryPoint,
-                        ContentTypeID = contentTypeRepository.Load(typeof(SyviVioFolder)).ID,
                     };
                 case SyviVioResourceType.Image:
                     var asset = GetAlbumContent(segments[2])?.Assets.FirstOrDefault(a => a.Id == segments[3]);
@@ -86,9 +82,7 @@ namespace SyviVio.Optimizely.ContentProviders
 
         private SyviVioAlbumContent GetAlbumContent(string albumId) => GetCached("syvivio:album:" + albumId, ct => syviVioHttpClient.GetAlbumContentAsync(albumId, ct));
 
-        /// <summary>
-        /// A null answer from the bank is not cached, so the next call asks again.
-        /// </summary>
+        // A null answer from the bank is not cached, so the next call asks again.
         private T GetCached<T>(string key, Func<CancellationToken, Task<T>> load) where T : class
         {
             if (!memoryCache.TryGetValue(key, out T value))

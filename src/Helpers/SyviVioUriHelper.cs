@@ -9,13 +9,13 @@ namespace SyviVio.Optimizely.Helpers
 {
     public static class SyviVioUriHelper
     {
-        public static string GetFolderUri(string albumId) => $"folder/{Uri.EscapeDataString(albumId)}";
+        public static string GetFolderUri(string albumId) => $"folder/{albumId}";
 
         public static string GetImageUri(ContentReference folderLink, string albumId, SyviVioAsset asset) =>
-            $"image/{folderLink.ID}/{Uri.EscapeDataString(albumId)}/{Uri.EscapeDataString(asset.Id)}";
+            $"image/{folderLink.ID}/{albumId}/{asset.Id}";
 
         public static string[] GetSegments(MappedIdentity mappedIdentity) =>
-            mappedIdentity.ExternalIdentifier.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
+            mappedIdentity.ExternalIdentifier.AbsolutePath.Trim('/').Split('/');
 
         public static SyviVioResourceType GetResourceType(MappedIdentity mappedIdentity) =>
             Enum.TryParse<SyviVioResourceType>(GetSegments(mappedIdentity)[0], true, out var type) ? type : SyviVioResourceType.Unknown;

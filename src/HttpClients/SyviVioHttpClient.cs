@@ -23,13 +23,13 @@ namespace SyviVio.Optimizely.HttpClients
             await GetJsonAsync<List<SyviVioAlbum>>("albums", cancellationToken);
 
         public Task<SyviVioAlbumContent> GetAlbumContentAsync(string albumId, CancellationToken cancellationToken) =>
-            GetJsonAsync<SyviVioAlbumContent>($"albums/{Uri.EscapeDataString(albumId)}", cancellationToken);
+            GetJsonAsync<SyviVioAlbumContent>($"albums/{albumId}", cancellationToken);
 
         public Task<byte[]> GetImageAsync(string imageId, string variant, CancellationToken cancellationToken) =>
-            GetBytesAsync($"images/{Uri.EscapeDataString(imageId)}/{variant}", cancellationToken);
+            GetBytesAsync($"images/{imageId}/{variant}", cancellationToken);
 
         public Task<byte[]> GetPreviewAsync(string imageId, CancellationToken cancellationToken) =>
-            GetBytesAsync($"images/{Uri.EscapeDataString(imageId)}/preview", cancellationToken);
+            GetBytesAsync($"images/{imageId}/preview", cancellationToken);
 
         public async Task<ICollection<SyviVioAsset>> SearchAsync(string searchString, CancellationToken cancellationToken) =>
             await GetJsonAsync<List<SyviVioAsset>>($"search?q={Uri.EscapeDataString(searchString ?? "")}", cancellationToken);

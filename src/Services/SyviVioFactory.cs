@@ -1,17 +1,15 @@
 /*
- * Builds an image from a bank asset and its identity mapping, parented to the album folder named in
- * the mapping, with the bank's preview as thumbnail. An image whose rendition is not stored yet is
- * handed to the download queue; one that is stored carries it as its binary data.
+ * Builds an image under the album folder its mapping names, with the bank's preview as thumbnail.
+ * Without a stored rendition it is queued for download; with one, that is its binary data.
  */
 using EPiServer.Core;
-using EPiServer.DataAbstraction;
 using SyviVio.Optimizely.Contracts;
 using SyviVio.Optimizely.Helpers;
 using SyviVio.Optimizely.Models;
 using SyviVio.Optimizely.ServiceModels;
 namespace SyviVio.Optimizely.Services
 {
-    public class SyviVioFactory(ISyviVioBlobFactory blobFactory, ISyviVioAssetDownloadQueue queue, IContentTypeRepository contentTypeRepository) : ISyviVioFactory
+    public class SyviVioFactory(ISyviVioBlobFactory blobFactory, ISyviVioAssetDownloadQueue queue) : ISyviVioFactory
     {
         public async Task<SyviVioImage> CreateSyviVioImageAsync(ContentReference entryPoint, string providerKey, MappedIdentity mappedIdentity, SyviVioAsset asset, CancellationToken cancellationToken)
         {
@@ -21,7 +19,6 @@ namespace SyviVio.Optimizely.Services
                 Name = asset.Name,
                 ContentLink = contentLink,
                 ParentLink = new ContentReference(int.Parse(SyviVioUriHelper.GetSegments(mappedIdentity)[1]), providerKey),
-                ContentTypeID = contentTypeRepository.Load(typeof(SyviVioImage)).ID,
                 Thumbnail = await blobFactory.GetThumbnailAsync(contentLink, asset.Id, cancellationToken),
                 BinaryData = blobFactory.GetBinaryData(contentLink),
             };

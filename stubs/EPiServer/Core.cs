@@ -1,6 +1,5 @@
 /*
- * Stand-in for the CMS core types that src/ calls: content links, content items, the provider base
- * class and map, an in-memory content repository and identity mappings. Not the CMS itself.
+ * Stand-in for the CMS core types that src/ calls, kept in memory. Not the CMS itself.
  */
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
@@ -24,7 +23,6 @@ namespace EPiServer.Core
         string Name { get; set; }
         ContentReference ContentLink { get; set; }
         ContentReference ParentLink { get; set; }
-        int ContentTypeID { get; set; }
     }
 
     public abstract class ContentData : IContent
@@ -32,7 +30,6 @@ namespace EPiServer.Core
         public string Name { get; set; }
         public ContentReference ContentLink { get; set; }
         public ContentReference ParentLink { get; set; }
-        public int ContentTypeID { get; set; }
     }
 
     public class ContentFolder : ContentData { }
@@ -84,7 +81,6 @@ namespace EPiServer.Core
     public interface IContentRepository
     {
         IEnumerable<T> GetChildren<T>(ContentReference contentLink) where T : IContent;
-        T GetDefault<T>(ContentReference parentLink) where T : IContent, new();
         ContentReference Save(IContent content);
     }
 
@@ -95,8 +91,6 @@ namespace EPiServer.Core
 
         public IEnumerable<T> GetChildren<T>(ContentReference contentLink) where T : IContent =>
             _items.Values.OfType<T>().Where(c => c.ParentLink == contentLink);
-
-        public T GetDefault<T>(ContentReference parentLink) where T : IContent, new() => new() { ParentLink = parentLink };
 
         public ContentReference Save(IContent content)
         {
@@ -126,7 +120,7 @@ namespace EPiServer.Core
         public MappedIdentity Get(ContentReference contentLink) => _mappings.Values.FirstOrDefault(m => m.ContentLink == contentLink);
 
         public IEnumerable<MappedIdentity> List(string providerName) =>
-            _mappings.Values.Where(m => m.ContentLink.ProviderName == providerName).OrderBy(m => m.ContentLink.ID);
+            _mappings.Values.Where(m => m.ContentLink.ProviderName == providerName);
     }
 
     public interface IContentLanguageAccessor { }

@@ -1,6 +1,5 @@
 /*
- * Stand-in for the CMS framework types that src/ calls: module attributes and interfaces, the
- * initialization engine, localization and an in-memory blob store. Not the CMS itself.
+ * Stand-in for the CMS framework types that src/ calls, blobs kept in memory. Not the CMS itself.
  */
 using System.Collections.Concurrent;
 using EPiServer.ServiceLocation;
@@ -8,10 +7,7 @@ using EPiServer.ServiceLocation;
 namespace EPiServer.Framework
 {
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class ModuleDependencyAttribute(params Type[] dependencies) : Attribute
-    {
-        public Type[] Dependencies => dependencies;
-    }
+    public class ModuleDependencyAttribute(params Type[] dependencies) : Attribute { }
 }
 
 namespace EPiServer.Framework.Initialization

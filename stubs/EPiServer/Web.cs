@@ -1,9 +1,7 @@
 /*
- * Stand-in for the CMS web, content type and service location types that src/ calls, with
- * AddCmsStandIn registering the stand-in services a host would have. Not the CMS itself.
+ * Stand-in for the CMS web, content type and service location types that src/ calls; AddCmsStandIn
+ * registers what a CMS host would. Not the CMS itself.
  */
-using System.Collections.Concurrent;
-using System.Reflection;
 using EPiServer.Core;
 using EPiServer.DataAbstraction;
 using EPiServer.Framework.Blobs;
@@ -42,29 +40,8 @@ namespace EPiServer.DataAnnotations
 
 namespace EPiServer.DataAbstraction
 {
-    public class ContentType
-    {
-        public int ID { get; init; }
-        public string Name { get; init; }
-        public Type ModelType { get; init; }
-    }
-
-    public interface IContentTypeRepository
-    {
-        ContentType Load(Type modelType);
-    }
-
-    public class ContentTypeRepository : IContentTypeRepository
-    {
-        private readonly ConcurrentDictionary<Type, ContentType> _types = new();
-
-        public ContentType Load(Type modelType) => _types.GetOrAdd(modelType, type => new()
-        {
-            ID = _types.Count + 1,
-            Name = type.GetCustomAttribute<DataAnnotations.ContentTypeAttribute>()?.DisplayName ?? type.Name,
-            ModelType = type,
-        });
-    }
+    public class ContentType { }
+    public interface IContentTypeRepository { }
 }
 
 namespace EPiServer.ServiceLocation
@@ -83,12 +60,12 @@ namespace EPiServer.ServiceLocation
 
     public static class CmsStandInServiceCollectionExtensions
     {
-        private class Resolvers : ISiteDefinitionResolver, IContentLanguageAccessor { }
+        private class Resolvers : ISiteDefinitionResolver, IContentLanguageAccessor, IContentTypeRepository { }
 
         public static IServiceCollection AddCmsStandIn(this IServiceCollection services)
         {
             services.AddSingleton<IContentRepository, ContentRepository>();
-            services.AddSingleton<IContentTypeRepository, ContentTypeRepository>();
+            services.AddSingleton<IContentTypeRepository, Resolvers>();
             services.AddSingleton<IContentProviderManager, ContentProviderManager>();
             services.AddSingleton<IdentityMappingService>();
             services.AddSingleton<IBlobFactory, MemoryBlobFactory>();
