@@ -7,9 +7,7 @@ namespace SyviVio.Optimizely.Contracts
 {
     public interface ISyviVioAssetDownloadQueue
     {
-        /// <summary>
-        /// Returns false when the queue is full.
-        /// </summary>
+        // False when the queue is full.
         bool TryEnqueue(SyviVioAssetQueueItem item);
 
         ValueTask<SyviVioAssetQueueItem> DequeueAsync(CancellationToken cancellationToken);

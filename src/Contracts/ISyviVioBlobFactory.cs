@@ -10,9 +10,7 @@ namespace SyviVio.Optimizely.Contracts
     {
         Task<Blob> GetThumbnailAsync(ContentReference contentLink, string assetId, CancellationToken cancellationToken);
 
-        /// <summary>
-        /// Returns null until the rendition has been stored.
-        /// </summary>
+        // Null until the rendition has been stored.
         Blob GetBinaryData(ContentReference contentLink);
 
         void SaveBinaryData(ContentReference contentLink, byte[] bytes);

@@ -1,6 +1,6 @@
 /*
- * Takes queued images while the host runs and downloads each in a scope of its own. A failed
- * download is logged and the next item is taken; stopping the host ends the loop.
+ * Downloads queued images one by one, each in its own scope, until the host stops; a failure is
+ * logged and the next item taken.
  */
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;

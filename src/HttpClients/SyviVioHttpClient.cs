@@ -1,7 +1,7 @@
 /*
- * Calls the image bank with paths relative to the configured base address. Every request carries
- * the access key, a timestamp from the TimeProvider and an HMAC-SHA256 signature of both made with
- * the secret key. A failed answer is logged and gives null.
+ * Calls the image bank on paths relative to the base address. Each request carries the access key,
+ * a timestamp and an HMAC-SHA256 of both made with the secret key. A failed answer is logged and
+ * gives null.
  */
 using System.Net.Http.Json;
 using System.Security.Cryptography;
@@ -20,48 +20,35 @@ namespace SyviVio.Optimizely.HttpClients
         private static readonly JsonSerializerOptions JsonOptions = new(JsonSerializerDefaults.Web) { Converters = { new JsonStringEnumConverter() } };
 
         public async Task<ICollection<SyviVioAlbum>> GetAlbumListAsync(CancellationToken cancellationToken) =>
-            await GetJsonAsync<List<SyviVioAlbum>>("albums", cancellationToken);
+            await GetAsync("albums", c => c.ReadFromJsonAsync<List<SyviVioAlbum>>(JsonOptions, cancellationToken), cancellationToken);
 
         public Task<SyviVioAlbumContent> GetAlbumContentAsync(string albumId, CancellationToken cancellationToken) =>
-            GetJsonAsync<SyviVioAlbumContent>($"albums/{albumId}", cancellationToken);
+            GetAsync($"albums/{albumId}", c => c.ReadFromJsonAsync<SyviVioAlbumContent>(JsonOptions, cancellationToken), cancellationToken);
 
         public Task<byte[]> GetImageAsync(string imageId, string variant, CancellationToken cancellationToken) =>
-            GetBytesAsync($"images/{imageId}/{variant}", cancellationToken);
+            GetAsync($"images/{imageId}/{variant}", c => c.ReadAsByteArrayAsync(cancellationToken), cancellationToken);
 
         public Task<byte[]> GetPreviewAsync(string imageId, CancellationToken cancellationToken) =>
-            GetBytesAsync($"images/{imageId}/preview", cancellationToken);
+            GetImageAsync(imageId, "preview", cancellationToken);
 
         public async Task<ICollection<SyviVioAsset>> SearchAsync(string searchString, CancellationToken cancellationToken) =>
-            await GetJsonAsync<List<SyviVioAsset>>($"search?q={Uri.EscapeDataString(searchString ?? "")}", cancellationToken);
+            await GetAsync($"search?q={Uri.EscapeDataString(searchString ?? "")}", c => c.ReadFromJsonAsync<List<SyviVioAsset>>(JsonOptions, cancellationToken), cancellationToken);
 
-        private async Task<T> GetJsonAsync<T>(string path, CancellationToken cancellationToken) where T : class
-        {
-            using var response = await SendAsync(path, cancellationToken);
-            return response == null ? null : await response.Content.ReadFromJsonAsync<T>(JsonOptions, cancellationToken);
-        }
-
-        private async Task<byte[]> GetBytesAsync(string path, CancellationToken cancellationToken)
-        {
-            using var response = await SendAsync(path, cancellationToken);
-            return response == null ? null : await response.Content.ReadAsByteArrayAsync(cancellationToken);
-        }
-
-        private async Task<HttpResponseMessage> SendAsync(string path, CancellationToken cancellationToken)
+        private async Task<T> GetAsync<T>(string path, Func<HttpContent, Task<T>> read, CancellationToken cancellationToken) where T : class
         {
             var timestamp = timeProvider.GetUtcNow().ToUnixTimeSeconds().ToString();
             var signature = HMACSHA256.HashData(Encoding.UTF8.GetBytes(options.Value.SecretKey), Encoding.UTF8.GetBytes($"{options.Value.AccessKey}:{timestamp}"));
-            var request = new HttpRequestMessage(HttpMethod.Get, path);
+            using var request = new HttpRequestMessage(HttpMethod.Get, path);
             request.Headers.Add("X-SyviVio-Key", options.Value.AccessKey);
             request.Headers.Add("X-SyviVio-Timestamp", timestamp);
             request.Headers.Add("X-SyviVio-Signature", Convert.ToHexString(signature));
-            var response = await httpClient.SendAsync(request, cancellationToken);
-            if (response.IsSuccessStatusCode)
+            using var response = await httpClient.SendAsync(request, cancellationToken);
+            if (!response.IsSuccessStatusCode)
             {
-                return response;
+                logger.LogError("SyviVio request {Path} failed with {StatusCode}", path, (int)response.StatusCode);
+                return null;
             }
-            logger.LogError("SyviVio request {Path} failed with {StatusCode}", path, (int)response.StatusCode);
-            response.Dispose();
-            return null;
+            return await read(response.Content);
         }
     }
 }

@@ -1,25 +1,22 @@
 /*
- * Fetches the DownloadVariant rendition of a queued asset and stores it as the binary data of the
- * image at the item's AssetReference.
+ * Stores the DownloadVariant rendition of a queued asset as the binary data of its image. The
+ * HTTP client has logged a failed answer.
  */
-using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using SyviVio.Optimizely.Contracts;
 using SyviVio.Optimizely.Models;
 using SyviVio.Optimizely.Options;
 namespace SyviVio.Optimizely.Services
 {
-    public class SyviVioAssetDownloader(ISyviVioHttpClient httpClient, ISyviVioBlobFactory blobFactory, IOptions<SyviVioOptions> options, ILogger<SyviVioAssetDownloader> logger) : ISyviVioAssetDownloader
+    public class SyviVioAssetDownloader(ISyviVioHttpClient httpClient, ISyviVioBlobFactory blobFactory, IOptions<SyviVioOptions> options) : ISyviVioAssetDownloader
     {
         public async Task DownloadAsync(SyviVioAssetQueueItem item, CancellationToken cancellationToken)
         {
             var bytes = await httpClient.GetImageAsync(item.Asset.Id, options.Value.DownloadVariant, cancellationToken);
-            if (bytes == null)
+            if (bytes != null)
             {
-                logger.LogWarning("SyviVio asset {AssetId} was not downloaded", item.Asset.Id);
-                return;
+                blobFactory.SaveBinaryData(item.AssetReference, bytes);
             }
-            blobFactory.SaveBinaryData(item.AssetReference, bytes);
         }
     }
 }
