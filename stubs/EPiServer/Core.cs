@@ -11,11 +11,7 @@ namespace EPiServer.Core
     {
         public static ContentReference RootPage { get; } = new(1);
         public override string ToString() => ProviderName == null ? $"{ID}" : $"{ID}__{ProviderName}";
-        public static ContentReference Parse(string value)
-        {
-            var parts = value.Split("__");
-            return new(int.Parse(parts[0]), parts.Length > 1 ? parts[1] : null);
-        }
+        public static ContentReference Parse(string value) => new(int.Parse(value.Split("__")[0]), value.Split("__").ElementAtOrDefault(1));
     }
 
     public interface IContent
@@ -81,7 +77,7 @@ namespace EPiServer.Core
     public interface IContentRepository
     {
         IEnumerable<T> GetChildren<T>(ContentReference contentLink) where T : IContent;
-        ContentReference Save(IContent content);
+        void Save(IContent content);
     }
 
     public class ContentRepository : IContentRepository
@@ -92,12 +88,7 @@ namespace EPiServer.Core
         public IEnumerable<T> GetChildren<T>(ContentReference contentLink) where T : IContent =>
             _items.Values.OfType<T>().Where(c => c.ParentLink == contentLink);
 
-        public ContentReference Save(IContent content)
-        {
-            content.ContentLink ??= new(Interlocked.Increment(ref _lastId));
-            _items[content.ContentLink] = content;
-            return content.ContentLink;
-        }
+        public void Save(IContent content) => _items[content.ContentLink ??= new(Interlocked.Increment(ref _lastId))] = content;
     }
 
     public class MappedIdentity
