@@ -12,24 +12,12 @@ namespace SyviVio.Optimizely.Services
         public async Task<Blob> GetThumbnailAsync(ContentReference contentLink, string assetId, CancellationToken cancellationToken)
         {
             var id = GetBlobId(contentLink, "thumbnail");
-            if (blobFactory.GetBlob(id) is { } blob)
-            {
-                return blob;
-            }
-            var bytes = await httpClient.GetPreviewAsync(assetId, cancellationToken);
-            return bytes == null ? null : Save(id, bytes);
+            return blobFactory.GetBlob(id) ?? (await httpClient.GetPreviewAsync(assetId, cancellationToken) is { } bytes ? blobFactory.Save(id, bytes) : null);
         }
 
         public Blob GetBinaryData(ContentReference contentLink) => blobFactory.GetBlob(GetBlobId(contentLink, "binary"));
 
-        public void SaveBinaryData(ContentReference contentLink, byte[] bytes) => Save(GetBlobId(contentLink, "binary"), bytes);
-
-        private Blob Save(Uri id, byte[] bytes)
-        {
-            var blob = new Blob(id, bytes);
-            blobFactory.Save(blob);
-            return blob;
-        }
+        public void SaveBinaryData(ContentReference contentLink, byte[] bytes) => blobFactory.Save(GetBlobId(contentLink, "binary"), bytes);
 
         private static Uri GetBlobId(ContentReference contentLink, string name) => new($"epi.fx.blob://default/syvivio/{contentLink.ID}/{name}");
     }

@@ -45,13 +45,13 @@ namespace EPiServer.Framework.Blobs
     public interface IBlobFactory
     {
         Blob GetBlob(Uri id);
-        void Save(Blob blob);
+        Blob Save(Uri id, byte[] bytes);
     }
 
     public class MemoryBlobFactory : IBlobFactory
     {
         private readonly ConcurrentDictionary<Uri, Blob> _blobs = new();
         public Blob GetBlob(Uri id) => _blobs.GetValueOrDefault(id);
-        public void Save(Blob blob) => _blobs[blob.ID] = blob;
+        public Blob Save(Uri id, byte[] bytes) => _blobs[id] = new Blob(id, bytes);
     }
 }
