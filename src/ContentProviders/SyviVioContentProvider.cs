@@ -1,7 +1,5 @@
 /*
- * Shows the image bank as CMS content under its entry-point folder: the bank's albums as folders
- * and each album's assets as images, each with a content link from a "syvivio" identity mapping.
- * The album list and album contents are cached for CacheDuration.
+ * Shows albums as folders and their assets as images under the entry point, cached CacheDuration.
  */
 using EPiServer.Core;
 using Microsoft.Extensions.Caching.Memory;

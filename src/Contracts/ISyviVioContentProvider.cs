@@ -1,5 +1,5 @@
 /*
- * The content provider as the search provider sees it: its entry point and registered name.
+ * The content provider's entry point and registered name.
  */
 using EPiServer.Core;
 

@@ -1,6 +1,5 @@
 /*
- * Builds and reads the paths of the "syvivio" identity mappings: "folder/{albumId}" for an album
- * and "image/{folderId}/{albumId}/{assetId}" for an image in the album folder with that id.
+ * Mapping paths: "folder/{albumId}" for albums, "image/{folderId}/{albumId}/{assetId}" for images.
  */
 using EPiServer.Core;
 using SyviVio.Optimizely.Models;

@@ -1,6 +1,5 @@
 /*
- * Downloads queued images one by one, each in its own scope, until the host stops; a failure is
- * logged and the next item taken.
+ * Downloads queued images, each in its own scope, until the host stops; failures are logged.
  */
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;

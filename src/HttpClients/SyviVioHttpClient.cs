@@ -1,7 +1,5 @@
 /*
- * Calls the image bank on paths relative to the base address. Each request carries the access key,
- * a timestamp and an HMAC-SHA256 of both made with the secret key. A failed answer is logged and
- * gives null.
+ * Calls the image bank with key, timestamp and HMAC-SHA256 signature; a failed answer gives null.
  */
 using System.Net.Http.Json;
 using System.Security.Cryptography;

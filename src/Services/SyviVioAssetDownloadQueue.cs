@@ -1,6 +1,5 @@
 /*
- * A channel bounded by DownloadQueueSize; an item offered while it is full is dropped, and the
- * image is offered again the next time it is loaded without its rendition.
+ * Bounded by DownloadQueueSize; a full queue drops the item, offered again on the next load.
  */
 using System.Threading.Channels;
 using Microsoft.Extensions.Options;

@@ -1,6 +1,5 @@
 /*
- * Stores the DownloadVariant rendition of a queued asset as the binary data of its image. The
- * HTTP client has logged a failed answer.
+ * Stores the DownloadVariant rendition of a queued asset as its image's binary data.
  */
 using Microsoft.Extensions.Options;
 using SyviVio.Optimizely.Contracts;

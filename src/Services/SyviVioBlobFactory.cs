@@ -1,6 +1,5 @@
 /*
- * Stores an image's thumbnail, made from the bank's preview, and its downloaded rendition in the
- * CMS blob store under ids derived from the image's content link.
+ * Keeps an image's thumbnail (the bank's preview) and rendition as blobs named by its link.
  */
 using EPiServer.Core;
 using EPiServer.Framework.Blobs;

@@ -1,6 +1,5 @@
 /*
- * Builds an image under the album folder its mapping names, with the bank's preview as thumbnail.
- * Without a stored rendition it is queued for download; with one, that is its binary data.
+ * Builds an image under its album folder with a thumbnail; until stored, its rendition is queued.
  */
 using EPiServer.Core;
 using SyviVio.Optimizely.Contracts;

@@ -1,15 +1,9 @@
 /*
- * Stand-in for the CMS shell types that src/ calls: protected modules and the search provider base
- * class, which turns content into search results. Not the CMS itself.
+ * Stand-in for the CMS shell types that src/ calls. Not the CMS itself.
  */
 using EPiServer.Core;
 using EPiServer.DataAbstraction;
-using EPiServer.Framework.Localization;
-using EPiServer.ServiceLocation;
-using EPiServer.Shell;
 using EPiServer.Shell.Search;
-using EPiServer.Web;
-using EPiServer.Web.Routing;
 
 namespace EPiServer.Shell
 {
@@ -42,16 +36,8 @@ namespace EPiServer.Shell.Search
 
 namespace EPiServer.Cms.Shell.Search
 {
-    public abstract class ContentSearchProviderBase<TContent, TContentType>(
-        LocalizationService localizationService,
-        ISiteDefinitionResolver siteDefinitionResolver,
-        IContentTypeRepository contentTypeRepository,
-        EditUrlResolver editUrlResolver,
-        ServiceAccessor<SiteDefinition> currentSiteDefinition,
-        IContentLanguageAccessor languageResolver,
-        UrlResolver urlResolver,
-        TemplateResolver templateResolver,
-        UIDescriptorRegistry uiDescriptorRegistry)
+    // The CMS services that src/ hands on are taken and not used.
+    public abstract class ContentSearchProviderBase<TContent, TContentType>(params object[] services)
         where TContent : IContent where TContentType : ContentType
     {
         public abstract IEnumerable<SearchResult> Search(Query query);

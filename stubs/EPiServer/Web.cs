@@ -1,6 +1,5 @@
 /*
- * Stand-in for the CMS web, content type and service location types that src/ calls; AddCmsStandIn
- * registers what a CMS host would. Not the CMS itself.
+ * Stand-in for the CMS web and service location types that src/ calls. Not the CMS itself.
  */
 using EPiServer.Core;
 using EPiServer.DataAbstraction;
@@ -72,11 +71,10 @@ namespace EPiServer.ServiceLocation
             services.AddSingleton<ISiteDefinitionResolver, Resolvers>();
             services.AddSingleton<IContentLanguageAccessor, Resolvers>();
             services.AddSingleton<ServiceAccessor<SiteDefinition>>(() => new SiteDefinition());
-            services.AddSingleton<LocalizationService>();
-            services.AddSingleton<EditUrlResolver>();
-            services.AddSingleton<UrlResolver>();
-            services.AddSingleton<TemplateResolver>();
-            services.AddSingleton<UIDescriptorRegistry>();
+            foreach (var type in new[] { typeof(LocalizationService), typeof(EditUrlResolver), typeof(UrlResolver), typeof(TemplateResolver), typeof(UIDescriptorRegistry) })
+            {
+                services.AddSingleton(type);
+            }
             return services;
         }
     }

@@ -1,7 +1,5 @@
 /*
- * Stand-in for the SyviVio image bank, for local runs and tests: a minimal API under /api-v1/ that
- * serves the albums in data/albums.json and the image files beside it (data/{assetId}-{variant}.png),
- * and refuses any request whose key, timestamp or HMAC-SHA256 signature does not match its settings.
+ * Stand-in for the SyviVio image bank: serves data/ under /api-v1/ to correctly signed requests.
  */
 using System.Security.Cryptography;
 using System.Text;
