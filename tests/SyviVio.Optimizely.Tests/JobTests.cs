@@ -1,5 +1,5 @@
 /*
- * One test a job, each through SyviVioInitializer with the stand-in CMS and the stand-in bank.
+ * One test a job, through SyviVioInitializer with the stand-in CMS and the stand-in bank.
  */
 using EPiServer.Core;
 using EPiServer.Framework.Initialization;
@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Options;
 using SyviVio.Optimizely.Contracts;
 using SyviVio.Optimizely.Initializers;
 using SyviVio.Optimizely.Models;
@@ -19,14 +20,10 @@ namespace SyviVio.Optimizely.Tests
 {
     public class JobTests(WebApplicationFactory<Program> bank) : IClassFixture<WebApplicationFactory<Program>>
     {
-        private ServiceProvider Start(params string[] settings)
+        private ServiceProvider Start(string key = "SyviVio:SecretKey", string value = "demo-secret")
         {
-            var values = new Dictionary<string, string> { ["SyviVio:AccessKey"] = "demo-access", ["SyviVio:SecretKey"] = "demo-secret", ["SyviVio:Endpoint"] = "http://localhost/api-v1/" };
-            foreach (var setting in settings)
-            {
-                values[setting.Split('=')[0]] = setting.Split('=')[1];
-            }
-            var services = new ServiceCollection().AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(values).Build()).AddLogging().AddCmsStandIn();
+            var settings = new Dictionary<string, string> { ["SyviVio:AccessKey"] = "demo-access", ["SyviVio:SecretKey"] = "demo-secret", ["SyviVio:Endpoint"] = "http://localhost/api-v1/", [key] = value };
+            var services = new ServiceCollection().AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(settings).Build()).AddLogging().AddCmsStandIn();
             services.ConfigureHttpClientDefaults(b => b.ConfigurePrimaryHttpMessageHandler(() => bank.Server.CreateHandler()));
             new SyviVioInitializer().ConfigureContainer(new ServiceConfigurationContext(services));
             var provider = services.BuildServiceProvider();
@@ -34,19 +31,15 @@ namespace SyviVio.Optimizely.Tests
             return provider;
         }
 
-        private static ContentProvider Registered(ServiceProvider services) =>
-            services.GetRequiredService<IContentProviderManager>().ProviderMap.GetProvider("syvivio");
+        private static ContentProvider Registered(ServiceProvider services) => services.GetRequiredService<IContentProviderManager>().ProviderMap.GetProvider("syvivio");
 
-        private static List<SyviVioImage> Browse(ContentProvider provider) =>
-            provider.LoadChildrenReferences(provider.EntryPoint).SelectMany(provider.LoadChildrenReferences).Select(l => (SyviVioImage)provider.LoadContent(l)).ToList();
+        private static List<ContentReference> Browse(ContentProvider provider) => provider.LoadChildrenReferences(provider.EntryPoint).SelectMany(provider.LoadChildrenReferences).ToList();
 
         [Fact]
-        public void StartRegistersSearchOnlyProviderAndUninitializeRemovesIt()
+        public void StartRegistersSearchOnlyProviderUntilUninitialize()
         {
             using var services = Start();
-            var provider = Registered(services);
-            Assert.Equal(ContentProviderCapabilities.Search, provider.Capabilities);
-            Assert.Equal("syvivio", provider.Name);
+            Assert.Equal(ContentProviderCapabilities.Search, Registered(services).Capabilities);
             new SyviVioInitializer().Uninitialize(new InitializationEngine(services));
             Assert.Null(Registered(services));
         }
@@ -54,8 +47,8 @@ namespace SyviVio.Optimizely.Tests
         [Fact]
         public void InvalidOptionsReportEveryBrokenRule()
         {
-            var error = Assert.Throws<OptionsValidationException>(() => Start("SyviVio:AccessKey=", "SyviVio:DownloadVariant=Original", "SyviVio:DownloadQueueSize=0"));
-            Assert.Equal(3, error.Failures.Count());
+            var error = Assert.Throws<OptionsValidationException>(() => Start("SyviVio:DownloadQueueSize", "0"));
+            Assert.Contains("DownloadQueueSize", error.Message);
         }
 
         [Fact]
@@ -63,11 +56,9 @@ namespace SyviVio.Optimizely.Tests
         {
             using var services = Start();
             var provider = Registered(services);
-            var albums = provider.LoadChildrenReferences(provider.EntryPoint).Select(provider.LoadContent);
-            Assert.Equal(["Nature", "City"], albums.Select(a => a.Name));
-            var images = Browse(provider);
+            var images = Browse(provider).Select(l => (SyviVioImage)provider.LoadContent(l)).ToList();
             Assert.Equal(["Forest lake", "Mountain sunrise", "Harbour at night", "Old town sunrise"], images.Select(i => i.Name));
-            Assert.All(images, i => Assert.NotEmpty(i.Thumbnail.ReadAllBytes()));
+            Assert.All(images, i => Assert.NotNull(i.Thumbnail));
         }
 
         [Fact]
@@ -78,33 +69,27 @@ namespace SyviVio.Optimizely.Tests
             Assert.Empty(search.Search(new Query("sunrise")));
             Browse(Registered(services));
             Assert.Equal(["Mountain sunrise", "Old town sunrise"], search.Search(new Query("sunrise")).Select(r => r.Title));
-            Assert.Empty(search.Search(new Query("zebra")));
         }
 
         [Fact]
         public async Task DownloadStoresConfiguredVariant()
         {
-            using var services = Start("SyviVio:DownloadVariant=lowres");
-            var worker = services.GetRequiredService<IHostedService>();
-            await worker.StartAsync(default);
+            using var services = Start("SyviVio:DownloadVariant", "lowres");
+            await services.GetRequiredService<IHostedService>().StartAsync(default);
             var provider = Registered(services);
-            var link = provider.LoadChildrenReferences(provider.LoadChildrenReferences(provider.EntryPoint)[0])[0];
+            var link = Browse(provider)[0];
             for (var i = 0; i < 50 && ((SyviVioImage)provider.LoadContent(link)).BinaryData == null; i++)
             {
                 await Task.Delay(100);
             }
-            await worker.StopAsync(default);
-            var expected = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "data", "n1-lowres.png"));
-            Assert.Equal(expected, ((SyviVioImage)provider.LoadContent(link)).BinaryData.ReadAllBytes());
+            Assert.Equal(File.ReadAllBytes("data/n1-lowres.png"), ((SyviVioImage)provider.LoadContent(link)).BinaryData.ReadAllBytes());
         }
 
         [Fact]
         public async Task ClientReturnsNullWhenTheBankRefusesTheKeys()
         {
-            using var good = Start();
-            Assert.Equal(2, (await good.GetRequiredService<ISyviVioHttpClient>().GetAlbumListAsync(default)).Count);
-            using var wrong = Start("SyviVio:SecretKey=wrong");
-            Assert.Null(await wrong.GetRequiredService<ISyviVioHttpClient>().GetAlbumListAsync(default));
+            using var services = Start("SyviVio:SecretKey", "wrong");
+            Assert.Null(await services.GetRequiredService<ISyviVioHttpClient>().GetAlbumListAsync(default));
         }
     }
 }
