@@ -31,7 +31,7 @@ namespace SyviVio.Optimizely.ContentProviders
             return folder;
         }
 
-        public override IContent LoadContent(ContentReference contentLink)
+        public override ContentData LoadContent(ContentReference contentLink)
         {
             var mappedIdentity = identityMappingService.Get(contentLink);
             if (mappedIdentity == null)

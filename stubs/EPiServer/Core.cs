@@ -14,14 +14,7 @@ namespace EPiServer.Core
         public static ContentReference Parse(string value) => new(int.Parse(value.Split("__")[0]), value.Split("__").ElementAtOrDefault(1));
     }
 
-    public interface IContent
-    {
-        string Name { get; set; }
-        ContentReference ContentLink { get; set; }
-        ContentReference ParentLink { get; set; }
-    }
-
-    public abstract class ContentData : IContent
+    public abstract class ContentData
     {
         public string Name { get; set; }
         public ContentReference ContentLink { get; set; }
@@ -52,7 +45,7 @@ namespace EPiServer.Core
             Capabilities = Enum.Parse<ContentProviderCapabilities>(config["capabilities"]);
         }
 
-        public abstract IContent LoadContent(ContentReference contentLink);
+        public abstract ContentData LoadContent(ContentReference contentLink);
         public abstract IList<ContentReference> LoadChildrenReferences(ContentReference contentLink);
     }
 
@@ -76,19 +69,19 @@ namespace EPiServer.Core
 
     public interface IContentRepository
     {
-        IEnumerable<T> GetChildren<T>(ContentReference contentLink) where T : IContent;
-        void Save(IContent content);
+        IEnumerable<T> GetChildren<T>(ContentReference contentLink) where T : ContentData;
+        void Save(ContentData content);
     }
 
     public class ContentRepository : IContentRepository
     {
-        private readonly ConcurrentDictionary<ContentReference, IContent> _items = new();
+        private readonly ConcurrentDictionary<ContentReference, ContentData> _items = new();
         private int _lastId = ContentReference.RootPage.ID;
 
-        public IEnumerable<T> GetChildren<T>(ContentReference contentLink) where T : IContent =>
+        public IEnumerable<T> GetChildren<T>(ContentReference contentLink) where T : ContentData =>
             _items.Values.OfType<T>().Where(c => c.ParentLink == contentLink);
 
-        public void Save(IContent content) => _items[content.ContentLink ??= new(Interlocked.Increment(ref _lastId))] = content;
+        public void Save(ContentData content) => _items[content.ContentLink ??= new(Interlocked.Increment(ref _lastId))] = content;
     }
 
     public class MappedIdentity

@@ -38,7 +38,7 @@ namespace EPiServer.Cms.Shell.Search
 {
     // The CMS services that src/ hands on are taken and not used.
     public abstract class ContentSearchProviderBase<TContent, TContentType>(params object[] services)
-        where TContent : IContent where TContentType : ContentType
+        where TContent : ContentData where TContentType : ContentType
     {
         public abstract IEnumerable<SearchResult> Search(Query query);
         public abstract string Area { get; }
