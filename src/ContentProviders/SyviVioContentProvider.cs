@@ -1,14 +1,8 @@
 /*
  * Shows albums as folders and their assets as images under the entry point, cached CacheDuration.
  */
-using EPiServer.Core;
 using Microsoft.Extensions.Caching.Memory;
-using Microsoft.Extensions.Options;
-using SyviVio.Optimizely.Contracts;
 using SyviVio.Optimizely.Helpers;
-using SyviVio.Optimizely.Models;
-using SyviVio.Optimizely.Options;
-using SyviVio.Optimizely.ServiceModels;
 namespace SyviVio.Optimizely.ContentProviders
 {
     public class SyviVioContentProvider(

@@ -1,7 +1,6 @@
 /*
  * The bounded queue of images waiting for their rendition to be downloaded.
  */
-using SyviVio.Optimizely.Models;
 
 namespace SyviVio.Optimizely.Contracts
 {

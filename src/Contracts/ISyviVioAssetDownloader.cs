@@ -1,7 +1,6 @@
 /*
  * Downloads the configured rendition of one queued image and stores it.
  */
-using SyviVio.Optimizely.Models;
 
 namespace SyviVio.Optimizely.Contracts
 {

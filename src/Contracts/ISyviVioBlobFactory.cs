@@ -1,7 +1,6 @@
 /*
  * Keeps the thumbnail and the downloaded rendition of each image as blobs.
  */
-using EPiServer.Core;
 using EPiServer.Framework.Blobs;
 
 namespace SyviVio.Optimizely.Contracts

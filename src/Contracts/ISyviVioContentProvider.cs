@@ -1,7 +1,6 @@
 /*
  * The content provider's entry point and registered name.
  */
-using EPiServer.Core;
 
 namespace SyviVio.Optimizely.Contracts
 {

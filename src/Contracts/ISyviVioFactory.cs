@@ -1,9 +1,6 @@
 /*
  * Builds image content for a bank asset under a mapped identity.
  */
-using EPiServer.Core;
-using SyviVio.Optimizely.Models;
-using SyviVio.Optimizely.ServiceModels;
 
 namespace SyviVio.Optimizely.Contracts
 {

@@ -1,9 +1,6 @@
 /*
  * Mapping paths: "folder/{albumId}" for albums, "image/{folderId}/{albumId}/{assetId}" for images.
  */
-using EPiServer.Core;
-using SyviVio.Optimizely.Models;
-using SyviVio.Optimizely.ServiceModels;
 namespace SyviVio.Optimizely.Helpers
 {
     public static class SyviVioUriHelper

@@ -4,7 +4,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
-using SyviVio.Optimizely.Contracts;
 namespace SyviVio.Optimizely.HostedServices
 {
     public class SyviVioAssetDownloadQueueHostedService(ISyviVioAssetDownloadQueue queue, IServiceScopeFactory scopeFactory, ILogger<SyviVioAssetDownloadQueueHostedService> logger) : BackgroundService

@@ -7,10 +7,6 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Microsoft.Extensions.Logging;
-using Microsoft.Extensions.Options;
-using SyviVio.Optimizely.Contracts;
-using SyviVio.Optimizely.Options;
-using SyviVio.Optimizely.ServiceModels;
 namespace SyviVio.Optimizely.HttpClients
 {
     public class SyviVioHttpClient(HttpClient httpClient, TimeProvider timeProvider, IOptions<SyviVioOptions> options, ILogger<SyviVioHttpClient> logger) : ISyviVioHttpClient

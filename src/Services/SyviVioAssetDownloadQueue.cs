@@ -2,10 +2,6 @@
  * Bounded by DownloadQueueSize; a full queue drops the item, offered again on the next load.
  */
 using System.Threading.Channels;
-using Microsoft.Extensions.Options;
-using SyviVio.Optimizely.Contracts;
-using SyviVio.Optimizely.Models;
-using SyviVio.Optimizely.Options;
 namespace SyviVio.Optimizely.Services
 {
     public class SyviVioAssetDownloadQueue(IOptions<SyviVioOptions> options) : ISyviVioAssetDownloadQueue

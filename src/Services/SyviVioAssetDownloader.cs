@@ -1,10 +1,6 @@
 /*
  * Stores the DownloadVariant rendition of a queued asset as its image's binary data.
  */
-using Microsoft.Extensions.Options;
-using SyviVio.Optimizely.Contracts;
-using SyviVio.Optimizely.Models;
-using SyviVio.Optimizely.Options;
 namespace SyviVio.Optimizely.Services
 {
     public class SyviVioAssetDownloader(ISyviVioHttpClient httpClient, ISyviVioBlobFactory blobFactory, IOptions<SyviVioOptions> options) : ISyviVioAssetDownloader

@@ -1,9 +1,7 @@
 /*
  * Keeps an image's thumbnail (the bank's preview) and rendition as blobs named by its link.
  */
-using EPiServer.Core;
 using EPiServer.Framework.Blobs;
-using SyviVio.Optimizely.Contracts;
 namespace SyviVio.Optimizely.Services
 {
     public class SyviVioBlobFactory(IBlobFactory blobFactory, ISyviVioHttpClient httpClient) : ISyviVioBlobFactory

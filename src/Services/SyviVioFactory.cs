@@ -1,11 +1,7 @@
 /*
  * Builds an image under its album folder with a thumbnail; until stored, its rendition is queued.
  */
-using EPiServer.Core;
-using SyviVio.Optimizely.Contracts;
 using SyviVio.Optimizely.Helpers;
-using SyviVio.Optimizely.Models;
-using SyviVio.Optimizely.ServiceModels;
 namespace SyviVio.Optimizely.Services
 {
     public class SyviVioFactory(ISyviVioBlobFactory blobFactory, ISyviVioAssetDownloadQueue queue) : ISyviVioFactory
