@@ -29,11 +29,8 @@ namespace EPiServer.DataAnnotations
     [AttributeUsage(AttributeTargets.Class)]
     public class ContentTypeAttribute : Attribute
     {
-        public string DisplayName { get; set; }
-        public string GUID { get; set; }
-        public string Description { get; set; }
-        public bool AvailableInEditMode { get; set; } = true;
-        public string GroupName { get; set; }
+        public string DisplayName, GUID, Description, GroupName;
+        public bool AvailableInEditMode = true;
     }
 }
 
@@ -64,12 +61,13 @@ namespace EPiServer.ServiceLocation
         public static IServiceCollection AddCmsStandIn(this IServiceCollection services)
         {
             services.AddSingleton<IContentRepository, ContentRepository>();
-            services.AddSingleton<IContentTypeRepository, Resolvers>();
             services.AddSingleton<IContentProviderManager, ContentProviderManager>();
             services.AddSingleton<IdentityMappingService>();
             services.AddSingleton<IBlobFactory, MemoryBlobFactory>();
-            services.AddSingleton<ISiteDefinitionResolver, Resolvers>();
-            services.AddSingleton<IContentLanguageAccessor, Resolvers>();
+            foreach (var type in new[] { typeof(ISiteDefinitionResolver), typeof(IContentLanguageAccessor), typeof(IContentTypeRepository) })
+            {
+                services.AddSingleton(type, typeof(Resolvers));
+            }
             services.AddSingleton<ServiceAccessor<SiteDefinition>>(() => new SiteDefinition());
             foreach (var type in new[] { typeof(LocalizationService), typeof(EditUrlResolver), typeof(UrlResolver), typeof(TemplateResolver), typeof(UIDescriptorRegistry) })
             {

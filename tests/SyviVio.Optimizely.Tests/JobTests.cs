@@ -20,76 +20,74 @@ namespace SyviVio.Optimizely.Tests
 {
     public class JobTests(WebApplicationFactory<Program> bank) : IClassFixture<WebApplicationFactory<Program>>
     {
-        private ServiceProvider Start(string key = "SyviVio:SecretKey", string value = "demo-secret")
+        private ServiceProvider _services;
+        private ContentProvider Provider => _services.GetRequiredService<IContentProviderManager>().ProviderMap.GetProvider("syvivio");
+
+        private void Start(params string[] settings)
         {
-            var settings = new Dictionary<string, string> { ["SyviVio:AccessKey"] = "demo-access", ["SyviVio:SecretKey"] = "demo-secret", ["SyviVio:Endpoint"] = "http://localhost/api-v1/", [key] = value };
-            var services = new ServiceCollection().AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(settings).Build()).AddLogging().AddCmsStandIn();
+            var configuration = new ConfigurationBuilder().AddCommandLine(["--SyviVio:AccessKey=demo-access", "--SyviVio:SecretKey=demo-secret", "--SyviVio:Endpoint=http://localhost/api-v1/", .. settings.Select(s => "--" + s)]).Build();
+            var services = new ServiceCollection().AddSingleton<IConfiguration>(configuration).AddLogging().AddCmsStandIn();
             services.ConfigureHttpClientDefaults(b => b.ConfigurePrimaryHttpMessageHandler(() => bank.Server.CreateHandler()));
             new SyviVioInitializer().ConfigureContainer(new ServiceConfigurationContext(services));
-            var provider = services.BuildServiceProvider();
-            new SyviVioInitializer().Initialize(new InitializationEngine(provider));
-            return provider;
+            _services = services.BuildServiceProvider();
+            new SyviVioInitializer().Initialize(new InitializationEngine(_services));
         }
 
-        private static ContentProvider Registered(ServiceProvider services) => services.GetRequiredService<IContentProviderManager>().ProviderMap.GetProvider("syvivio");
-
-        private static List<ContentReference> Browse(ContentProvider provider) => provider.LoadChildrenReferences(provider.EntryPoint).SelectMany(provider.LoadChildrenReferences).ToList();
+        private List<ContentReference> Browse() => Provider.LoadChildrenReferences(Provider.EntryPoint).SelectMany(Provider.LoadChildrenReferences).ToList();
 
         [Fact]
         public void StartRegistersSearchOnlyProviderUntilUninitialize()
         {
-            using var services = Start();
-            Assert.Equal(ContentProviderCapabilities.Search, Registered(services).Capabilities);
-            new SyviVioInitializer().Uninitialize(new InitializationEngine(services));
-            Assert.Null(Registered(services));
+            Start();
+            Assert.Equal(ContentProviderCapabilities.Search, Provider.Capabilities);
+            new SyviVioInitializer().Uninitialize(new InitializationEngine(_services));
+            Assert.Null(Provider);
         }
 
         [Fact]
         public void InvalidOptionsReportEveryBrokenRule()
         {
-            var error = Assert.Throws<OptionsValidationException>(() => Start("SyviVio:DownloadQueueSize", "0"));
-            Assert.Contains("DownloadQueueSize", error.Message);
+            var error = Assert.Throws<OptionsValidationException>(() => Start("SyviVio:AccessKey=", "SyviVio:DownloadVariant=Original", "SyviVio:DownloadQueueSize=0"));
+            Assert.Equal(3, error.Failures.Count());
         }
 
         [Fact]
         public void BrowsingListsAlbumImagesWithThumbnails()
         {
-            using var services = Start();
-            var provider = Registered(services);
-            var images = Browse(provider).Select(l => (SyviVioImage)provider.LoadContent(l)).ToList();
+            Start();
+            var images = Browse().Select(l => (SyviVioImage)Provider.LoadContent(l)).ToList();
             Assert.Equal(["Forest lake", "Mountain sunrise", "Harbour at night", "Old town sunrise"], images.Select(i => i.Name));
-            Assert.All(images, i => Assert.NotNull(i.Thumbnail));
+            Assert.DoesNotContain(null, images.Select(i => i.Thumbnail));
         }
 
         [Fact]
         public void SearchFindsOnlyBrowsedImages()
         {
-            using var services = Start();
-            var search = ActivatorUtilities.CreateInstance<SyviVioSearchProvider>(services);
+            Start();
+            var search = ActivatorUtilities.CreateInstance<SyviVioSearchProvider>(_services);
             Assert.Empty(search.Search(new Query("sunrise")));
-            Browse(Registered(services));
+            Browse();
             Assert.Equal(["Mountain sunrise", "Old town sunrise"], search.Search(new Query("sunrise")).Select(r => r.Title));
         }
 
         [Fact]
         public async Task DownloadStoresConfiguredVariant()
         {
-            using var services = Start("SyviVio:DownloadVariant", "lowres");
-            await services.GetRequiredService<IHostedService>().StartAsync(default);
-            var provider = Registered(services);
-            var link = Browse(provider)[0];
-            for (var i = 0; i < 50 && ((SyviVioImage)provider.LoadContent(link)).BinaryData == null; i++)
+            Start("SyviVio:DownloadVariant=lowres");
+            await _services.GetRequiredService<IHostedService>().StartAsync(default);
+            var link = Browse()[0];
+            for (var i = 0; i < 50 && ((SyviVioImage)Provider.LoadContent(link)).BinaryData == null; i++)
             {
                 await Task.Delay(100);
             }
-            Assert.Equal(File.ReadAllBytes("data/n1-lowres.png"), ((SyviVioImage)provider.LoadContent(link)).BinaryData.ReadAllBytes());
+            Assert.Equal(File.ReadAllBytes("data/n1-lowres.png"), ((SyviVioImage)Provider.LoadContent(link)).BinaryData.ReadAllBytes());
         }
 
         [Fact]
         public async Task ClientReturnsNullWhenTheBankRefusesTheKeys()
         {
-            using var services = Start("SyviVio:SecretKey", "wrong");
-            Assert.Null(await services.GetRequiredService<ISyviVioHttpClient>().GetAlbumListAsync(default));
+            Start("SyviVio:SecretKey=wrong");
+            Assert.Null(await _services.GetRequiredService<ISyviVioHttpClient>().GetAlbumListAsync(default));
         }
     }
 }
