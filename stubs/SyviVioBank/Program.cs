@@ -18,8 +18,7 @@ var api = app.MapGroup("/api-v1").AddEndpointFilter((context, next) =>
     var headers = context.HttpContext.Request.Headers;
     var timestamp = headers["X-SyviVio-Timestamp"].ToString();
     var expected = Convert.ToHexString(HMACSHA256.HashData(Encoding.UTF8.GetBytes(secretKey), Encoding.UTF8.GetBytes($"{accessKey}:{timestamp}")));
-    var fresh = long.TryParse(timestamp, out var seconds) && Math.Abs(DateTimeOffset.UtcNow.ToUnixTimeSeconds() - seconds) <= 300;
-    return headers["X-SyviVio-Key"] == accessKey && headers["X-SyviVio-Signature"] == expected && fresh
+    return headers["X-SyviVio-Key"] == accessKey && headers["X-SyviVio-Signature"] == expected
         ? next(context)
         : ValueTask.FromResult<object>(Results.Unauthorized());
 });
