@@ -14,10 +14,10 @@ namespace SyviVio.Optimizely.HttpClients
         private static readonly JsonSerializerOptions JsonOptions = new(JsonSerializerDefaults.Web) { Converters = { new JsonStringEnumConverter() } };
 
         public async Task<ICollection<SyviVioAlbum>> GetAlbumListAsync(CancellationToken cancellationToken) =>
-            await GetJsonAsync<List<SyviVioAlbum>>("albums", cancellationToken);
+            await GetAsync("albums", c => c.ReadFromJsonAsync<List<SyviVioAlbum>>(JsonOptions, cancellationToken), cancellationToken);
 
         public Task<SyviVioAlbumContent> GetAlbumContentAsync(string albumId, CancellationToken cancellationToken) =>
-            GetJsonAsync<SyviVioAlbumContent>($"albums/{albumId}", cancellationToken);
+            GetAsync($"albums/{albumId}", c => c.ReadFromJsonAsync<SyviVioAlbumContent>(JsonOptions, cancellationToken), cancellationToken);
 
         public Task<byte[]> GetImageAsync(string imageId, string variant, CancellationToken cancellationToken) =>
             GetAsync($"images/{imageId}/{variant}", c => c.ReadAsByteArrayAsync(cancellationToken), cancellationToken);
@@ -26,10 +26,7 @@ namespace SyviVio.Optimizely.HttpClients
             GetImageAsync(imageId, "preview", cancellationToken);
 
         public async Task<ICollection<SyviVioAsset>> SearchAsync(string searchString, CancellationToken cancellationToken) =>
-            await GetJsonAsync<List<SyviVioAsset>>($"search?q={Uri.EscapeDataString(searchString ?? "")}", cancellationToken);
-
-        private Task<T> GetJsonAsync<T>(string path, CancellationToken cancellationToken) where T : class =>
-            GetAsync(path, c => c.ReadFromJsonAsync<T>(JsonOptions, cancellationToken), cancellationToken);
+            await GetAsync($"search?q={Uri.EscapeDataString(searchString ?? "")}", c => c.ReadFromJsonAsync<List<SyviVioAsset>>(JsonOptions, cancellationToken), cancellationToken);
 
         private async Task<T> GetAsync<T>(string path, Func<HttpContent, Task<T>> read, CancellationToken cancellationToken) where T : class
         {
