@@ -49,7 +49,7 @@ namespace EPiServer.Core
         public abstract IList<ContentReference> LoadChildrenReferences(ContentReference contentLink);
     }
 
-    public class ProviderMap
+    public class ProviderMap : IContentProviderManager
     {
         private readonly ConcurrentDictionary<string, ContentProvider> _providers = new();
         public void AddProvider(ContentProvider provider) => _providers[provider.Name] = provider;
@@ -59,12 +59,7 @@ namespace EPiServer.Core
 
     public interface IContentProviderManager
     {
-        ProviderMap ProviderMap { get; }
-    }
-
-    public class ContentProviderManager : IContentProviderManager
-    {
-        public ProviderMap ProviderMap { get; } = new();
+        ProviderMap ProviderMap => this as ProviderMap;
     }
 
     public interface IContentRepository

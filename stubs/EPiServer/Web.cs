@@ -61,7 +61,7 @@ namespace EPiServer.ServiceLocation
         public static IServiceCollection AddCmsStandIn(this IServiceCollection services)
         {
             services.AddSingleton<IContentRepository, ContentRepository>();
-            services.AddSingleton<IContentProviderManager, ContentProviderManager>();
+            services.AddSingleton<IContentProviderManager, ProviderMap>();
             services.AddSingleton<IdentityMappingService>();
             services.AddSingleton<IBlobFactory, MemoryBlobFactory>();
             foreach (var type in new[] { typeof(ISiteDefinitionResolver), typeof(IContentLanguageAccessor), typeof(IContentTypeRepository) })

@@ -10,14 +10,15 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Options;
-using SyviVio.Optimizely.Contracts;
-using SyviVio.Optimizely.Initializers;
-using SyviVio.Optimizely.Models;
-using SyviVio.Optimizely.SearchProviders;
 using Xunit;
 
 namespace SyviVio.Optimizely.Tests
 {
+    using Contracts;
+    using Initializers;
+    using Models;
+    using SearchProviders;
+
     public class JobTests(WebApplicationFactory<Program> bank) : IClassFixture<WebApplicationFactory<Program>>
     {
         private ServiceProvider _services;
