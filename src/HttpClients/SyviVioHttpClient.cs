@@ -4,20 +4,16 @@
 using System.Net.Http.Json;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.Json;
-using System.Text.Json.Serialization;
 using Microsoft.Extensions.Logging;
 namespace SyviVio.Optimizely.HttpClients
 {
     public class SyviVioHttpClient(HttpClient httpClient, TimeProvider timeProvider, IOptions<SyviVioOptions> options, ILogger<SyviVioHttpClient> logger) : ISyviVioHttpClient
     {
-        private static readonly JsonSerializerOptions JsonOptions = new(JsonSerializerDefaults.Web) { Converters = { new JsonStringEnumConverter() } };
-
         public async Task<ICollection<SyviVioAlbum>> GetAlbumListAsync(CancellationToken cancellationToken) =>
-            await GetAsync("albums", c => c.ReadFromJsonAsync<List<SyviVioAlbum>>(JsonOptions, cancellationToken), cancellationToken);
+            await GetAsync("albums", c => c.ReadFromJsonAsync<List<SyviVioAlbum>>(cancellationToken), cancellationToken);
 
         public Task<SyviVioAlbumContent> GetAlbumContentAsync(string albumId, CancellationToken cancellationToken) =>
-            GetAsync($"albums/{albumId}", c => c.ReadFromJsonAsync<SyviVioAlbumContent>(JsonOptions, cancellationToken), cancellationToken);
+            GetAsync($"albums/{albumId}", c => c.ReadFromJsonAsync<SyviVioAlbumContent>(cancellationToken), cancellationToken);
 
         public Task<byte[]> GetImageAsync(string imageId, string variant, CancellationToken cancellationToken) =>
             GetAsync($"images/{imageId}/{variant}", c => c.ReadAsByteArrayAsync(cancellationToken), cancellationToken);
@@ -26,7 +22,7 @@ namespace SyviVio.Optimizely.HttpClients
             GetImageAsync(imageId, "preview", cancellationToken);
 
         public async Task<ICollection<SyviVioAsset>> SearchAsync(string searchString, CancellationToken cancellationToken) =>
-            await GetAsync($"search?q={Uri.EscapeDataString(searchString ?? "")}", c => c.ReadFromJsonAsync<List<SyviVioAsset>>(JsonOptions, cancellationToken), cancellationToken);
+            await GetAsync($"search?q={Uri.EscapeDataString(searchString ?? "")}", c => c.ReadFromJsonAsync<List<SyviVioAsset>>(cancellationToken), cancellationToken);
 
         private async Task<T> GetAsync<T>(string path, Func<HttpContent, Task<T>> read, CancellationToken cancellationToken) where T : class
         {

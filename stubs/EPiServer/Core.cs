@@ -1,5 +1,5 @@
 /*
- * Stand-in for the CMS core types that src/ calls, kept in memory. Not the CMS itself.
+ * Stand-in for the CMS core types that src/ calls, in memory.
  */
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
@@ -29,8 +29,7 @@ namespace EPiServer.Core
         public Blob Thumbnail { get; set; }
     }
 
-    [Flags]
-    public enum ContentProviderCapabilities { None = 0, Create = 1, Edit = 2, Search = 4 }
+    public enum ContentProviderCapabilities { None, Search }
 
     public abstract class ContentProvider
     {

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the CMS framework types that src/ calls, blobs kept in memory. Not the CMS itself.
+ * Stand-in for the CMS framework types that src/ calls, blobs in memory.
  */
 using System.Collections.Concurrent;
 using EPiServer.ServiceLocation;

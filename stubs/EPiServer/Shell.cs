@@ -1,5 +1,5 @@
 /*
- * Stand-in for the CMS shell types that src/ calls. Not the CMS itself.
+ * Stand-in for the CMS shell types that src/ calls.
  */
 using EPiServer.Core;
 using EPiServer.DataAbstraction;

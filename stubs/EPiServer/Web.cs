@@ -1,5 +1,5 @@
 /*
- * Stand-in for the CMS web and service location types that src/ calls. Not the CMS itself.
+ * Stand-in for the CMS web and service location types that src/ calls.
  */
 using EPiServer.Core;
 using EPiServer.DataAbstraction;

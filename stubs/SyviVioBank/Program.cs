@@ -24,8 +24,8 @@ var api = app.MapGroup("/api-v1").AddEndpointFilter((context, next) =>
 });
 api.MapGet("/albums", () => albums.Select(a => new { a.Id, a.Name }));
 api.MapGet("/albums/{id}", (string id) => albums.Any(a => a.Id == id)
-    ? new { Status = "Success", Assets = assets.Where(x => x.AlbumId == id) }
-    : new { Status = "Error", Assets = Enumerable.Empty<Asset>() });
+    ? new { Status = Status.Success, Assets = assets.Where(x => x.AlbumId == id) }
+    : new { Status = Status.Error, Assets = Enumerable.Empty<Asset>() });
 api.MapGet("/images/{id}/{variant}", (string id, string variant) =>
 {
     var file = Path.Combine(dataPath, $"{id}-{variant}.png");
@@ -34,6 +34,7 @@ api.MapGet("/images/{id}/{variant}", (string id, string variant) =>
 api.MapGet("/search", (string q) => assets.Where(x => x.Name.Contains(q ?? "", StringComparison.OrdinalIgnoreCase)));
 app.Run();
 
+enum Status { Success, Error }
 record Album(string Id, string Name, List<Asset> Assets);
 record Asset(string Id, string Name, string AlbumId);
 public partial class Program { }

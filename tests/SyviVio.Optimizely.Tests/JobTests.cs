@@ -26,7 +26,7 @@ namespace SyviVio.Optimizely.Tests
 
         private void Start(params string[] settings)
         {
-            var configuration = new ConfigurationBuilder().AddCommandLine(["--SyviVio:AccessKey=demo-access", "--SyviVio:SecretKey=demo-secret", "--SyviVio:Endpoint=http://localhost/api-v1/", .. settings.Select(s => "--" + s)]).Build();
+            var configuration = new ConfigurationBuilder().AddCommandLine(["--SyviVio:AccessKey=demo-access", "--SyviVio:SecretKey=demo-secret", "--SyviVio:Endpoint=http://localhost/api-v1/", .. settings]).Build();
             var services = new ServiceCollection().AddSingleton<IConfiguration>(configuration).AddLogging().AddCmsStandIn();
             services.ConfigureHttpClientDefaults(b => b.ConfigurePrimaryHttpMessageHandler(() => bank.Server.CreateHandler()));
             new SyviVioInitializer().ConfigureContainer(new ServiceConfigurationContext(services));
@@ -48,7 +48,7 @@ namespace SyviVio.Optimizely.Tests
         [Fact]
         public void InvalidOptionsReportEveryBrokenRule()
         {
-            var error = Assert.Throws<OptionsValidationException>(() => Start("SyviVio:AccessKey=", "SyviVio:DownloadVariant=Original", "SyviVio:DownloadQueueSize=0"));
+            var error = Assert.Throws<OptionsValidationException>(() => Start("--SyviVio:AccessKey=", "--SyviVio:DownloadVariant=Original", "--SyviVio:DownloadQueueSize=0"));
             Assert.Equal(3, error.Failures.Count());
         }
 
@@ -74,7 +74,7 @@ namespace SyviVio.Optimizely.Tests
         [Fact]
         public async Task DownloadStoresConfiguredVariant()
         {
-            Start("SyviVio:DownloadVariant=lowres");
+            Start("--SyviVio:DownloadVariant=lowres");
             await _services.GetRequiredService<IHostedService>().StartAsync(default);
             var link = Browse()[0];
             for (var i = 0; i < 50 && ((SyviVioImage)Provider.LoadContent(link)).BinaryData == null; i++)
@@ -87,7 +87,7 @@ namespace SyviVio.Optimizely.Tests
         [Fact]
         public async Task ClientReturnsNullWhenTheBankRefusesTheKeys()
         {
-            Start("SyviVio:SecretKey=wrong");
+            Start("--SyviVio:SecretKey=wrong");
             Assert.Null(await _services.GetRequiredService<ISyviVioHttpClient>().GetAlbumListAsync(default));
         }
     }
