@@ -11,7 +11,6 @@ namespace EPiServer.Core
     {
         public static ContentReference RootPage { get; } = new(1);
         public override string ToString() => ProviderName == null ? $"{ID}" : $"{ID}__{ProviderName}";
-        public static ContentReference Parse(string value) => new(int.Parse(value.Split("__")[0]), value.Split("__").ElementAtOrDefault(1));
     }
 
     public abstract class ContentData
@@ -40,7 +39,7 @@ namespace EPiServer.Core
         public virtual void Initialize(string name, NameValueCollection config)
         {
             Name = name;
-            EntryPoint = ContentReference.Parse(config["entryPoint"]);
+            EntryPoint = new(int.Parse(config["entryPoint"]));
             Capabilities = Enum.Parse<ContentProviderCapabilities>(config["capabilities"]);
         }
 

@@ -64,14 +64,10 @@ namespace EPiServer.ServiceLocation
             services.AddSingleton<IContentProviderManager, ProviderMap>();
             services.AddSingleton<IdentityMappingService>();
             services.AddSingleton<IBlobFactory, MemoryBlobFactory>();
-            foreach (var type in new[] { typeof(ISiteDefinitionResolver), typeof(IContentLanguageAccessor), typeof(IContentTypeRepository) })
-            {
-                services.AddSingleton(type, typeof(Resolvers));
-            }
             services.AddSingleton<ServiceAccessor<SiteDefinition>>(() => new SiteDefinition());
-            foreach (var type in new[] { typeof(LocalizationService), typeof(EditUrlResolver), typeof(UrlResolver), typeof(TemplateResolver), typeof(UIDescriptorRegistry) })
+            foreach (var type in new[] { typeof(LocalizationService), typeof(EditUrlResolver), typeof(UrlResolver), typeof(TemplateResolver), typeof(UIDescriptorRegistry), typeof(ISiteDefinitionResolver), typeof(IContentLanguageAccessor), typeof(IContentTypeRepository) })
             {
-                services.AddSingleton(type);
+                services.AddSingleton(type, type.IsInterface ? typeof(Resolvers) : type);
             }
             return services;
         }
