@@ -6,7 +6,6 @@ namespace SyviVio.Optimizely.Contracts
 {
     public interface ISyviVioAssetDownloadQueue
     {
-        // False when the queue is full.
         bool TryEnqueue(SyviVioAssetQueueItem item);
 
         ValueTask<SyviVioAssetQueueItem> DequeueAsync(CancellationToken cancellationToken);

@@ -9,7 +9,6 @@ namespace SyviVio.Optimizely.Contracts
     {
         Task<Blob> GetThumbnailAsync(ContentReference contentLink, string assetId, CancellationToken cancellationToken);
 
-        // Null until the rendition has been stored.
         Blob GetBinaryData(ContentReference contentLink);
 
         void SaveBinaryData(ContentReference contentLink, byte[] bytes);

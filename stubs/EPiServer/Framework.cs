@@ -36,10 +36,9 @@ namespace EPiServer.Framework.Localization
 
 namespace EPiServer.Framework.Blobs
 {
-    public class Blob(Uri id, byte[] bytes)
+    public record Blob(Uri ID, byte[] Bytes)
     {
-        public Uri ID => id;
-        public byte[] ReadAllBytes() => bytes;
+        public byte[] ReadAllBytes() => Bytes;
     }
 
     public interface IBlobFactory

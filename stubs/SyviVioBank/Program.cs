@@ -23,9 +23,7 @@ var api = app.MapGroup("/api-v1").AddEndpointFilter((context, next) =>
         : ValueTask.FromResult<object>(Results.Unauthorized());
 });
 api.MapGet("/albums", () => albums.Select(a => new { a.Id, a.Name }));
-api.MapGet("/albums/{id}", (string id) => albums.Any(a => a.Id == id)
-    ? new { Status = Status.Success, Assets = assets.Where(x => x.AlbumId == id) }
-    : new { Status = Status.Error, Assets = Enumerable.Empty<Asset>() });
+api.MapGet("/albums/{id}", (string id) => new { Status = albums.Any(a => a.Id == id) ? Status.Success : Status.Error, Assets = assets.Where(x => x.AlbumId == id) });
 api.MapGet("/images/{id}/{variant}", (string id, string variant) =>
 {
     var file = Path.Combine(dataPath, $"{id}-{variant}.png");
