@@ -1,5 +1,5 @@
 /*
- * Shows albums as folders and their assets as images under the entry point, cached CacheDuration.
+ * Shows albums as folders and their assets as images; bank answers other than null are cached.
  */
 using Microsoft.Extensions.Caching.Memory;
 using SyviVio.Optimizely.Helpers;
@@ -33,22 +33,16 @@ namespace SyviVio.Optimizely.ContentProviders
                 return null;
             }
             var segments = SyviVioUriHelper.GetSegments(mappedIdentity);
-            switch (SyviVioUriHelper.GetResourceType(mappedIdentity))
+            return SyviVioUriHelper.GetResourceType(mappedIdentity) switch
             {
-                case SyviVioResourceType.Folder:
-                    var album = GetAlbums()?.FirstOrDefault(a => a.Id == segments[1]);
-                    return album == null ? null : new SyviVioFolder
-                    {
-                        Name = album.Name,
-                        ContentLink = contentLink,
-                        ParentLink = EntryPoint,
-                    };
-                case SyviVioResourceType.Image:
-                    var asset = GetAlbumContent(segments[2])?.Assets.FirstOrDefault(a => a.Id == segments[3]);
-                    return asset == null ? null : syviVioFactory.CreateSyviVioImageAsync(EntryPoint, Name, mappedIdentity, asset, CancellationToken.None).GetAwaiter().GetResult();
-                default:
-                    return null;
-            }
+                SyviVioResourceType.Folder => GetAlbums()?.FirstOrDefault(a => a.Id == segments[1]) is { } album
+                    ? new SyviVioFolder { Name = album.Name, ContentLink = contentLink, ParentLink = EntryPoint }
+                    : null,
+                SyviVioResourceType.Image => GetAlbumContent(segments[2])?.Assets.FirstOrDefault(a => a.Id == segments[3]) is { } asset
+                    ? syviVioFactory.CreateSyviVioImageAsync(EntryPoint, Name, mappedIdentity, asset, CancellationToken.None).GetAwaiter().GetResult()
+                    : null,
+                _ => null,
+            };
         }
 
         public override IList<ContentReference> LoadChildrenReferences(ContentReference contentLink)
@@ -74,7 +68,6 @@ namespace SyviVio.Optimizely.ContentProviders
 
         private SyviVioAlbumContent GetAlbumContent(string albumId) => GetCached("syvivio:album:" + albumId, ct => syviVioHttpClient.GetAlbumContentAsync(albumId, ct));
 
-        // A null answer from the bank is not cached, so the next call asks again.
         private T GetCached<T>(string key, Func<CancellationToken, Task<T>> load) where T : class
         {
             if (!memoryCache.TryGetValue(key, out T value))

@@ -16,7 +16,6 @@ namespace SyviVio.Optimizely.Helpers
         public static SyviVioResourceType GetResourceType(MappedIdentity mappedIdentity) =>
             Enum.TryParse<SyviVioResourceType>(GetSegments(mappedIdentity)[0], true, out var type) ? type : SyviVioResourceType.Unknown;
 
-        // Only folder mappings give an album id, so a lookup by album id finds the folder.
         public static string GetAlbumId(MappedIdentity mappedIdentity) =>
             GetResourceType(mappedIdentity) == SyviVioResourceType.Folder ? GetSegments(mappedIdentity)[1] : null;
     }
