@@ -51,8 +51,7 @@ namespace SyviVio.Optimizely.ContentProviders
             {
                 return (GetAlbums() ?? []).Select(a => GetMappedLink(SyviVioUriHelper.GetFolderUri(a.Id))).ToList();
             }
-            var mappedIdentity = identityMappingService.Get(contentLink);
-            var albumId = mappedIdentity == null ? null : SyviVioUriHelper.GetAlbumId(mappedIdentity);
+            var albumId = identityMappingService.Get(contentLink) is { } mappedIdentity ? SyviVioUriHelper.GetAlbumId(mappedIdentity) : null;
             var content = albumId == null ? null : GetAlbumContent(albumId);
             if (content?.Status != SyviVioResponseStatus.Success)
             {

@@ -44,15 +44,9 @@ namespace EPiServer.ServiceLocation
 {
     public delegate T ServiceAccessor<out T>();
 
-    public class ServiceConfigurationContext(IServiceCollection services)
-    {
-        public IServiceCollection Services => services;
-    }
+    public record ServiceConfigurationContext(IServiceCollection Services);
 
-    public class ServiceLocationHelper(IServiceProvider advanced)
-    {
-        public IServiceProvider Advanced => advanced;
-    }
+    public record ServiceLocationHelper(IServiceProvider Advanced);
 
     public static class CmsStandInServiceCollectionExtensions
     {

@@ -5,8 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 
-var builder = WebApplication.CreateBuilder(args);
-var app = builder.Build();
+var app = WebApplication.CreateBuilder(args).Build();
 var dataPath = Path.Combine(AppContext.BaseDirectory, "data");
 var albums = JsonSerializer.Deserialize<List<Album>>(File.ReadAllText(Path.Combine(dataPath, "albums.json")), JsonSerializerOptions.Web);
 var assets = albums.SelectMany(a => a.Assets.Select(x => x with { AlbumId = a.Id })).ToList();
