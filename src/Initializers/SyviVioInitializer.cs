@@ -39,8 +39,8 @@ namespace SyviVio.Optimizely.Initializers
         {
             var services = context.Services;
             // A temporary provider is built here only to read configuration before the container
-            // is complete.
-            var provider = services.BuildServiceProvider();
+            // is complete, and disposed when this method ends.
+            using var provider = services.BuildServiceProvider();
             var configuration = provider.GetRequiredService<IConfiguration>();
             // Binds the "SyviVio" section. Validation, including the options' Validate method,
             // runs when the options value is first read, and any failure throws at that point.
