@@ -29,7 +29,7 @@ namespace SyviVio.Optimizely.SearchProviders
         IContentTypeRepository contentTypeRepository,
         EPiServer.Web.Routing.EditUrlResolver editUrlResolver,
         EPiServer.ServiceLocation.ServiceAccessor<EPiServer.Web.SiteDefinition> currentSiteDefinition,
-        EPiServer.Core.IContentLanguageAccessor languageResolver,
+        IContentLanguageAccessor languageResolver,
         EPiServer.Web.Routing.UrlResolver urlResolver,
         EPiServer.Web.TemplateResolver templateResolver,
         EPiServer.Shell.UIDescriptorRegistry uiDescriptorRegistry,
@@ -100,8 +100,7 @@ namespace SyviVio.Optimizely.SearchProviders
                 {
                     continue;
                 }
-                var result = CreateSearchResult(mappedData);
-                list.Add(result);
+                list.Add(CreateSearchResult(mappedData));
             }
             return list;
         }
