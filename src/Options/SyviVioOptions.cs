@@ -41,11 +41,11 @@ namespace SyviVio.Optimizely.Options
             if (DownloadQueueSize <= 0)
                 yield return new ValidationResult("DownloadQueueSize must be greater than zero", [nameof(DownloadQueueSize)]);
 
-            string[] allowedQualities = ["original", "highres", "lowres"];
+            string[] allowedVariants = ["original", "highres", "lowres"];
             // The ordinal comparison is case-sensitive, so "Original" fails while "original"
             // passes.
-            if (!allowedQualities.Contains(DownloadVariant, StringComparer.Ordinal))
-                yield return new ValidationResult("ImageQuality must be one of " + string.Join(", ", allowedQualities), [nameof(DownloadVariant)]);
+            if (!allowedVariants.Contains(DownloadVariant, StringComparer.Ordinal))
+                yield return new ValidationResult("ImageQuality must be one of " + string.Join(", ", allowedVariants), [nameof(DownloadVariant)]);
         }
     }
 }
